@@ -54,6 +54,19 @@ namespace ZendeRio.BHO {
         }
 
         /// <summary>
+        /// The host has handed in its browser: loads the saved setup into the menu and joins the
+        /// rewriter to the browser's navigations.
+        /// </summary>
+        private void IePager_ExplorerAttached(object sender, EventArgs e) {
+            this._Settings = new SettingsBll();
+            this.tsmiCurrentIndex.Text        = this.Settings.Index;
+            this.tsmiTemplate.Text            = this.Settings.Template;
+            this.tsmiDetectDoubleURI.Checked  = this.Settings.DetectDoubleURI;
+            this.tsmiDetectBase64URI.Checked  = this.Settings.DetectBase64URI;
+            this.tsmiDetectRussianURI.Checked = this.Settings.DetectRussianURI;
+            this.Explorer.BeforeNavigate += new SHDocVw.DWebBrowserEvents_BeforeNavigateEventHandler(this.Explorer_BeforeNavigate);
+        }
+        /// <summary>
         /// Checks run in a fixed order (Cyrillic, then Base64, then doubled) and only the first
         /// non-empty result is used. The original navigation is then cancelled and the rewritten
         /// URL is opened, which raises this event again for the new address.
@@ -195,6 +208,7 @@ namespace ZendeRio.BHO {
             this.tsmiDetectRussianURI.Name = "tsmiDetectRussianURI";
             this.tsmiDetectRussianURI.Size = new System.Drawing.Size(178, 22);
             this.tsmiDetectRussianURI.Text = "Detect Russian URI";
+            this.tsmiDetectRussianURI.Click += new EventHandler(this.tsmiDetectDoubleURIs_Click);
             // 
             // tsmiUseCurrentURI
             // 
