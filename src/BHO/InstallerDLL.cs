@@ -57,6 +57,7 @@ namespace ZendeRio.BHO
             //Needed to make sure IE runs the BHO in the context of the user when it's a member of a nonadmin group.
             try
             {
+                Register(typeof(IePager));
                 // The quotes keep a path with spaces as one argument. An exception is shown rather
                 // than rethrown, so the install still completes.
                 ExecuteCommand(RegasmPath, string.Format("/codebase \"{0}\"", AssemblyPath));
@@ -71,6 +72,7 @@ namespace ZendeRio.BHO
             //Needed to make sure IE runs the BHO in the context of the user when it's a member of a nonadmin group.
             try
             {
+                Unregister(typeof(IePager));
                 // As with install, an exception here is only shown and does not stop the
                 // uninstall.
                 ExecuteCommand(RegasmPath, string.Format("/unregister \"{0}\"", AssemblyPath));
