@@ -12,7 +12,7 @@ namespace ZendeRio.BHO.Tests {
     /// (test.runsettings), and each test starts with no settings file.
     /// </summary>
     public class BandTests : IDisposable {
-        private readonly WebBrowserClass browser = new WebBrowserClass();
+        private WebBrowserClass browser;
         private IePager band;
 
         public BandTests() {
@@ -24,9 +24,12 @@ namespace ZendeRio.BHO.Tests {
         }
 
         /// <summary>
-        /// A new band on the same browser, as at the next start of the host.
+        /// A new browser and band, as at the next start of the host; the old band is disposed.
         /// </summary>
         private void Restart() {
+            if (this.band != null)
+                this.band.Dispose();
+            this.browser = new WebBrowserClass();
             this.band = new IePager();
             this.band.SetSite(this.browser);
         }
