@@ -59,8 +59,10 @@ namespace ZendeRio.Bll {
         public virtual void Load() {
             lock(this._lock) {
                 string path = this.GetConfigFilePath();
-                if(File.Exists(path))
+                if(File.Exists(path)) {
+                    this.Clear();
                     this.DataSet.ReadXml(path, XmlReadMode.IgnoreSchema);
+                }
             }
         }
         public virtual void Save() {
