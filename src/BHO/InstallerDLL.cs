@@ -58,13 +58,14 @@ namespace ZendeRio.BHO
             try
             {
                 Register(typeof(IePager));
-                // The quotes keep a path with spaces as one argument. An exception is shown rather
-                // than rethrown, so the install still completes.
+                // The quotes keep a path with spaces as one argument. An exception is shown and
+                // rethrown, so a band that is not registered fails the install.
                 ExecuteCommand(RegasmPath, string.Format("/codebase \"{0}\"", AssemblyPath));
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.StackTrace, ex.Message, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                throw;
             }
         }
         void InstallerDLL_BeforeUninstall(object sender, InstallEventArgs e)
@@ -103,16 +104,24 @@ namespace ZendeRio.BHO
         }
         /// <summary>
         /// Returns regasm's standard output, or an empty string if the process did not start.
+        /// Throws when regasm exits with an error code.
         /// </summary>
         private string ExecuteCommand(System.Diagnostics.ProcessStartInfo info)
         {
             string result = string.Empty;
+            System.Threading.Tasks.Task<string> error = null;
             using (System.Diagnostics.Process p = new System.Diagnostics.Process())
             {
                 p.EnableRaisingEvents = false;
                 p.StartInfo = info;
                 if (p.Start())
                 {
+                    if (info.RedirectStandardError)
+                    {
+                        // Standard error is read on another thread, so neither pipe can fill and
+                        // block regasm.
+                        error = p.StandardError.ReadToEndAsync();
+                    }
                     if (info.RedirectStandardOutput)
                     {
                         // Output is read to the end before WaitForExit. Waiting first could block
@@ -121,6 +130,10 @@ namespace ZendeRio.BHO
                     }
                 }
                 p.WaitForExit();
+                if (p.ExitCode != 0)
+                {
+                    throw new InstallException(string.Format("{0} exited with code {1}: {2}{3}", info.FileName, p.ExitCode, result, error == null ? string.Empty : error.Result));
+                }
             }
             return result;
         }
@@ -241,18 +254,18 @@ namespace ZendeRio.BHO
                     // Passing false means a missing value raises no exception.
                     keyToolbar.DeleteValue(guidStr, false);
                 }
+                // Remove the helper-object key that Register writes for every style.
+                Registry.LocalMachine.DeleteSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\Browser Helper Objects\" + guidStr, false);
 
                 //Remove HKCR\CLSID\{guid}
                 Microsoft.Win32.RegistryKey cls = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey(@"CLSID");
-                // DeleteSubKeyTree throws if the key is absent. The catch then skips the HKLM
-                // removal below.
-                cls.DeleteSubKeyTree(guidStr);
-
-                MessageBox.Show(guidStr);
+                // Passing false means an absent key raises no exception: HKCR is a merged view, so
+                // deleting there may already have removed the HKLM key below.
+                cls.DeleteSubKeyTree(guidStr, false);
 
                 //Remove HKLM\Software\Classes\CLSID\{guid}
                 cls = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Classes\CLSID");
-                cls.DeleteSubKeyTree(guidStr);
+                cls.DeleteSubKeyTree(guidStr, false);
             }
             catch (Exception ex)
             {
