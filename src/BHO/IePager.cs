@@ -302,9 +302,9 @@ namespace ZendeRio.BHO {
         /// </summary>
         public void Navigate(ref int index, string template, bool isIncrementIfEquals) {
             string currentUrl = this.Explorer.LocationURL;
-            string url        = this.FormatTemplate(index = !Object.Equals(isIncrementIfEquals, false) ? ++index : --index, template);
+            string url        = this.FormatTemplate(index = isIncrementIfEquals ? ++index : --index, template);
             if(currentUrl.Equals(url, StringComparison.InvariantCultureIgnoreCase))
-                url = this.FormatTemplate(index = !Object.Equals(isIncrementIfEquals, false) ? ++index : --index, template);
+                url = this.FormatTemplate(index = isIncrementIfEquals ? ++index : --index, template);
             this.Navigate(url);
         }
         public void Navigate(string navigateUrl) {

@@ -26,14 +26,14 @@ namespace ZendeRio.Bll {
         }
         public virtual U Row {
             get {
-                if (Object.Equals(this.IsRowExists, false))
+                if (!this.IsRowExists)
                     return default(U);
                 return this[0];
             }
         }
         public virtual U this[int index] {
             get {
-                if (Object.Equals(this.IsRowExists, false))
+                if (!this.IsRowExists)
                     return default(U);
                 return (U)this.Table.Rows[index];
             }
