@@ -236,15 +236,15 @@ namespace ZendeRio.BHO.Settings
         {
             // A null or empty address is never treated as Russian, which keeps the indexing below
             // from failing.
-            bool isRussan = !string.IsNullOrEmpty(url);
-            if (isRussan)
+            bool isRussian = !string.IsNullOrEmpty(url);
+            if (isRussian)
             {
                 int idx = url.IndexOf("//");
                 // The length check keeps idx + 2 inside the string when the address ends with
                 // "//".
-                isRussan = idx > -1 && url.Length > idx + 2 && IsRussianChar(url[idx + 2]);
+                isRussian = idx > -1 && url.Length > idx + 2 && IsRussianChar(url[idx + 2]);
             }
-            return isRussan;
+            return isRussian;
         }
 
         private static bool IsRussianChar(char ch)
