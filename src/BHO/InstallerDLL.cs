@@ -74,7 +74,7 @@ namespace ZendeRio.BHO
             try
             {
                 Unregister(typeof(IePager));
-                // As with install, an exception here is only shown and does not stop the
+                // Unlike install, an exception here is only shown and does not stop the
                 // uninstall.
                 ExecuteCommand(RegasmPath, string.Format("/unregister \"{0}\"", AssemblyPath));
             }
